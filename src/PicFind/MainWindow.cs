@@ -318,7 +318,7 @@ namespace PicFind
 		{
 			/// Get output directory, current name of image file, and extension. Truncating the
 			/// filename also cuts off the last 5 digits which contain the sequence number.
-			int i = originalImageFileName.LastIndexOf('\\')+1;
+			int i = originalImageFileName.LastIndexOf(Path.DirectorySeparatorChar)+1;
 			String fname = originalImageFileName.Substring(i,originalImageFileName.Length-i);
 			// This takes four characters from the dot, so ".jpg" and ".tif" come out whole. Only
 			// ".jpg", in any case, selects JPEG below. Every other extension is written as TIFF,
