@@ -164,10 +164,10 @@ namespace ErrorLogging
         /// <param name="exception"></param>
         public static void LogException(string source, Exception exception)
         {
-            // TargetSite is null when there is no stack trace, and ReflectedType can be null, so
-            // both reads need a thrown exception with a known method.
-            string targetSite = exception.TargetSite.Name;
-            string module = exception.TargetSite.ReflectedType.Name;
+            // TargetSite is null when there is no stack trace (as for a DllNotFoundException from
+            // a P/Invoke under Mono), and ReflectedType can be null; either leaves its part empty.
+            string targetSite = exception.TargetSite?.Name;
+            string module = exception.TargetSite?.ReflectedType?.Name;
 
             StringBuilder message = new StringBuilder();
 
