@@ -34,7 +34,7 @@ namespace PicFind.Tests
 			return folder;
 		}
 
-		/// <summary>A white page with dark photos on it, each turned clockwise about its corner</summary>
+		/// <summary>A white 300 dpi JPEG page with dark photos on it, each turned clockwise about its corner</summary>
 		public static string MakeScan(string path, params float[][] photos)
 		{
 			using (Bitmap page = new Bitmap(900, 1200, PixelFormat.Format24bppRgb))
@@ -52,14 +52,19 @@ namespace PicFind.Tests
 							g.FillRectangle(brush, 0, 0, p[2], p[3]);
 					}
 				}
-				if (path.EndsWith(".jpg"))
+				using (MemoryStream jpeg = new MemoryStream())
 				{
 					EncoderParameters quality = new EncoderParameters(1);
 					quality.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, 95L);
-					page.Save(path, Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.MimeType == "image/jpeg"), quality);
+					page.Save(jpeg, Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.MimeType == "image/jpeg"), quality);
+					// libgdiplus leaves the JFIF density at 1:1, a scanner writes its dpi there.
+					byte[] bytes = jpeg.ToArray();
+					Assert.Equal("JFIF", System.Text.Encoding.ASCII.GetString(bytes, 6, 4));
+					bytes[13] = 1;
+					bytes[14] = bytes[16] = 300 >> 8;
+					bytes[15] = bytes[17] = 300 & 0xFF;
+					File.WriteAllBytes(path, bytes);
 				}
-				else
-					page.Save(path, ImageFormat.Tiff);
 			}
 			return path;
 		}
