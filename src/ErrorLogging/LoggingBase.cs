@@ -87,9 +87,10 @@ namespace ErrorLogging
                         string line = null;
                         do
                         {
-                            // Read in and store all lines.
+                            // Read in and store all lines; the null at the end is no line.
                             line = reader.ReadLine();
-                            existingErrors.Add(line);
+                            if (line != null)
+                                existingErrors.Add(line);
                         } while (line != null);
                     }
                 }
