@@ -109,7 +109,7 @@ namespace PicFind
 				m_vscrollbar.Maximum = totalHeight - 1;
 				m_vscrollbar.LargeChange = this.ClientSize.Height;
 				m_vscrollbar.SmallChange = THUMBNAIL_MARGIN * 4;
-				int lastValue = totalHeight - this.ClientSize.Height;
+				int lastValue = Math.Max(0, totalHeight - this.ClientSize.Height);
 				if (m_SetMaximumScrollbar || m_vscrollbar.Value > lastValue)
 					m_vscrollbar.Value = lastValue;
 			}
