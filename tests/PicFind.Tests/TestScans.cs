@@ -111,7 +111,7 @@ namespace PicFind.Tests
 		/// <summary>A mouse event on the page, at a point of the image, as its picture box gets it</summary>
 		public static void Mouse(FullPageView page, string action, MouseButtons button, float imageX, float imageY)
 		{
-			double scale = page.SelectionFrames.Count > 0 ? Frame(page, 0).Scale : 1;
+			double scale = (double)Get<PictureBox>(page, "m_picturebox").Width / page.Image.Width;
 			Mouse(page, action, button, new Point((int)Math.Round(imageX * scale), (int)Math.Round(imageY * scale)));
 		}
 
