@@ -120,6 +120,11 @@ namespace PicFind.Tests
 			Assert.Equal(new[] { 0, 1, 2 }, new[] { Frame(page, 0).Index, Frame(page, 1).Index, Frame(page, 2).Index });
 			Assert.Equal(2, list.curIdx);
 			Assert.True(Get<Button>(window, "AutoFind").Enabled);
+
+			// A photo selected on the page, not in the list, is the current one too.
+			page.CurrentSelectionFrame = third;
+			ClickThumbnail(list, 0, MouseButtons.Right);
+			Assert.Equal(new[] { third, second, first }, new[] { Frame(page, 0), Frame(page, 1), Frame(page, 2) });
 		}
 
 		[Fact]

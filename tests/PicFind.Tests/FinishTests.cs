@@ -62,7 +62,7 @@ namespace PicFind.Tests
 				Call(window, "imageBox_DragDrop", page, drop);
 
 				Assert.Equal(other, Get<ToolStripStatusLabel>(window, "toolStripStatusLabel1").Text);
-				Assert.Equal(1, page.SelectionFrames.Count);
+				Assert.Single(page.SelectionFrames);
 				Assert.InRange(Frame(page, 0).X, 248, 252);
 				Assert.Equal(1, List(window).sflistCount);
 			}
@@ -108,10 +108,8 @@ namespace PicFind.Tests
 		[Fact]
 		public void Errors_go_to_the_log_in_the_station_ini_folder_keeping_the_last_1000_lines()
 		{
-			string station = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "kds_kodak", "Picture Saver System");
 			string logFolder = NewFolder();
-			Directory.CreateDirectory(station);
-			File.WriteAllText(Path.Combine(station, "PrintScan.ini"), "[Machine_Info]\r\nTarget_Path=" + logFolder + "\r\n");
+			string station = MakeStation(logFolder);
 			string log = Path.Combine(logFolder, "PS5080ErrorLog.txt");
 			File.WriteAllLines(log, Enumerable.Range(0, 1200).Select(i => "old line " + i));
 			try

@@ -44,9 +44,17 @@ namespace PicFind.Tests
 					File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
 			}
 			string scan = MakeScan(Path.Combine(folder, "scan00001.jpg"), ThreePhotos);
-
-			Assert.Equal(2, RunProgram(folder, Path.Combine(folder, "missing00001.jpg"), "90", "300"));
-			Assert.Equal(3, RunProgram(folder, scan, "90", "300"));
+			string station = MakeStation(folder);
+			try
+			{
+				Assert.Equal(2, RunProgram(folder, Path.Combine(folder, "missing00001.jpg"), "90", "300"));
+				Assert.Equal(3, RunProgram(folder, scan, "90", "300"));
+				Assert.Contains("Error 5003 - Photo detection failed", File.ReadAllText(Path.Combine(folder, "PS5080ErrorLog.txt")));
+			}
+			finally
+			{
+				Directory.Delete(station, true);
+			}
 		}
 
 		[Fact]

@@ -69,6 +69,18 @@ namespace PicFind.Tests
 			return path;
 		}
 
+		/// <summary>
+		/// The station's ini, as a scanning station has it, naming the folder of the error log;
+		/// returns the station's folder, for the test to delete.
+		/// </summary>
+		public static string MakeStation(string logFolder)
+		{
+			string station = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "kds_kodak", "Picture Saver System");
+			Directory.CreateDirectory(station);
+			File.WriteAllText(Path.Combine(station, "PrintScan.ini"), "[Machine_Info]\r\nTarget_Path=" + logFolder + "\r\n");
+			return station;
+		}
+
 		/// <summary>The window as Program.Main starts it, shown so that it lays itself out</summary>
 		public static MainWindow Open(string scan, string quality = "90", string dpi = "300")
 		{
