@@ -30,7 +30,7 @@ namespace PicFind.Tests
 				for (int i = 0; i < 3; i++)
 				{
 					SelectionFrame frame = Frame(page, i);
-					using (Bitmap half = new Bitmap(Path.Combine(folder, "scan0000" + (8 + i) + ".jpg").Replace("scan000010", "scan00010")))
+					using (Bitmap half = new Bitmap(Path.Combine(folder, string.Format("scan{0:00000}.jpg", 8 + i))))
 					using (Bitmap whole = new Bitmap(Path.Combine(folder, "p0000" + (2 + i) + ".tif")))
 					{
 						Assert.Equal(ImageFormat.Jpeg, half.RawFormat);
