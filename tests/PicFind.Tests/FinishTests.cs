@@ -30,14 +30,15 @@ namespace PicFind.Tests
 				for (int i = 0; i < 3; i++)
 				{
 					SelectionFrame frame = Frame(page, i);
+					string tif = Path.Combine(folder, string.Format("p{0:00000}.tif", 2 + i));
 					using (Bitmap half = new Bitmap(Path.Combine(folder, string.Format("scan{0:00000}.jpg", 8 + i))))
-					using (Bitmap whole = new Bitmap(Path.Combine(folder, "p0000" + (2 + i) + ".tif")))
+					using (Bitmap whole = new Bitmap(tif))
 					{
 						Assert.Equal(ImageFormat.Jpeg, half.RawFormat);
 						Assert.Equal(new Size(frame.Width / 2, frame.Height / 2), half.Size);
 						Assert.Equal(ImageFormat.Tiff, whole.RawFormat);
 						Assert.Equal(new Size(frame.Width, frame.Height), whole.Size);
-						Assert.True(new FileInfo(Path.Combine(folder, "p0000" + (2 + i) + ".tif")).Length >= frame.Width * frame.Height * 3);
+						Assert.True(new FileInfo(tif).Length >= frame.Width * frame.Height * 3);
 						// The crop is turned upright: its corners are the photo's, not the white page.
 						foreach (Point corner in new[] { new Point(4, 4), new Point(whole.Width - 5, 4), new Point(4, whole.Height - 5), new Point(whole.Width - 5, whole.Height - 5) })
 							Assert.True(whole.GetPixel(corner.X, corner.Y).GetBrightness() < 0.6, "corner " + corner + " of photo " + i);
