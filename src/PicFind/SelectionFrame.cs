@@ -885,6 +885,8 @@ namespace PicFind
 
 			m_rectanglef.X = perpX1;
 			m_rectanglef.Y = perpY1;
+			// GetRotatedPath rotates about the pivot, so it follows the new top-left corner.
+			m_pointfPivot = m_rectanglef.Location;
 			m_rectanglef.Width = (float) Math.Sqrt( ( perpX2 - perpX1 ) * ( perpX2 - perpX1 ) + ( perpY2 - perpY1 ) * ( perpY2 - perpY1 ) );
 			m_rectanglef.Height = (float) Math.Sqrt( ( perpX3 - perpX1 ) * ( perpX3 - perpX1 ) + ( perpY3 - perpY1 ) * ( perpY3 - perpY1 ) );
 

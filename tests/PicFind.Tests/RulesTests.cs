@@ -159,6 +159,12 @@ namespace PicFind.Tests
 
 			DragFrame(frame, new Point(180, 150), new Point(220, 170));
 			Assert.Equal(new Rectangle(80, 70, 140, 100), frame.Rectangle);
+
+			// On a turned frame the dragged top-left corner goes where the mouse goes.
+			SelectionFrame turned = new SelectionFrame(parent, "turned", new Rectangle(100, 100, 200, 100), 30, 1);
+			DragFrame(turned, new Point(100, 100), new Point(120, 130));
+			Assert.InRange(turned.Rectangle.X, 119, 120);
+			Assert.InRange(turned.Rectangle.Y, 129, 130);
 		}
 
 		private static void DragFrame(SelectionFrame frame, Point from, Point to)
