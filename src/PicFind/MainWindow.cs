@@ -411,7 +411,8 @@ namespace PicFind
 				{
 					int new_width = (int)(pi.bitmap.Width * rescale);
 					int new_height = (int)(pi.bitmap.Height * rescale);
-					pi.bitmap = resizeBitmap(pi.bitmap, new_width, new_height);
+					using (Bitmap cropped = pi.bitmap)
+						pi.bitmap = resizeBitmap(cropped, new_width, new_height);
 					// The new pixel count and the new dpi together keep the printed size of the
 					// photo the same as in the scan.
 					pi.bitmap.SetResolution(dpi, dpi);
