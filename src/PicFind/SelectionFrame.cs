@@ -255,7 +255,7 @@ namespace PicFind
 
 			m_blUserChangingBox = true;
 
-			m_cursor = Cursors.SizeNESW;
+			m_cursor = Cursors.SizeNWSE;
 		}
 
 		public void BeginRotate()
@@ -1544,9 +1544,9 @@ namespace PicFind
 				graphicspathFlipped = GetRotatedPath( rectanglefFlipped, m_fAngle );
 
 				// This checks whether swapping width and height at the current angle would still
-				// fit inside the parent. Parent must be set. The test path made here is never
-				// disposed.
+				// fit inside the parent. Parent must be set. The test path is disposed once read.
 				bool ret = this.Parent.ClientRectangle.Contains( this.GetBoundingRectangle( graphicspathFlipped.GetBounds() ) );
+				graphicspathFlipped.Dispose();
 
 				return ( ret );
 			} // get
