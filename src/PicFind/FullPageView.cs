@@ -289,6 +289,8 @@ namespace PicFind
 			// With a null resolver, external DTDs and entities named in the file are never
 			// fetched.
 			reader.XmlResolver = null;
+			// The reader is closed when the loop ends, also when a field fails to parse.
+			using (reader)
 			while (reader.Read())
 			{
 			    switch (reader.NodeType)
@@ -300,7 +302,7 @@ namespace PicFind
 		                    case ElementType.eNone:
 		                        // Element names are compared case-insensitively. Rectangle fields
 		                        // are reset here so that a rectangle missing a field is caught at
-		                        // its end tag.
+		                        // its end tag, and one without border fields gets an empty border.
 		                        if (reader.Name.ToUpper() == "RECTANGLE")
 		                        {
 		                            scope = ElementType.eRectangle;
@@ -309,6 +311,10 @@ namespace PicFind
 		                            width = -1;
 		                            height = -1;
 		                            rotationAngle = float.NaN;
+		                            BorderLeft = 0;
+		                            BorderTop = 0;
+		                            BordertopLeftWidth = 0;
+		                            BordertopLeftHeight = 0;
 		                            AltHorz.Clear();
 		                            AltVert.Clear();
 		                        }
@@ -457,6 +463,10 @@ namespace PicFind
 		                    case ElementType.eNone:
 		                        break;
 		                    case ElementType.eRectangle:
+		                        // Only the rectangle's own end tag closes it; the end tag of a
+		                        // child that is not known leaves it open.
+		                        if (reader.Name.ToUpper() != "RECTANGLE")
+		                            break;
 		                        // A rectangle is added only when it has X, Y, width, height and
 		                        // angle. Without these it is dropped silently and does not use up
 		                        // an index.
@@ -473,6 +483,8 @@ namespace PicFind
 		                        break;
 		                        
 		                    case ElementType.eEdge:
+		                        if (reader.Name.ToUpper() != "EDGE")
+		                            break;
 		                        // Note: ALWAYS include nonzero y length edges 
 		                        if (startY < endY)
 									m_EdgeList.Add(new LineSegment(projection, slope, y_intercept, startY, endY));
@@ -512,7 +524,6 @@ namespace PicFind
 		            }
 		        }
 			}
-			reader.Close();
 		}
 
 		/// <summary>
