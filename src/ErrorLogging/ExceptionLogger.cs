@@ -60,11 +60,6 @@ namespace ErrorLogging
             // unhandled error reports the same code.
             LogException(string.Format(rm.GetString("String46") + " {0} - " + rm.GetString("String45"), 5001), e);
             MessageBox.Show(e.Message, string.Format(rm.GetString("String46") + " {0} - " + rm.GetString("String45"), 5001), MessageBoxButtons.OK, MessageBoxIcon.Warning);
-            // The same report is written a second time on a pool thread through the delegate;
-            // Close_PicFind may run before that write ends.
-            LogExceptionDelegate d = new LogExceptionDelegate(LogException);
-
-            d.BeginInvoke(e, new AsyncCallback(this.LogCallBack), null);
         }
 
         /// <summary>

@@ -131,6 +131,11 @@ namespace PicFind.Tests
 				Assert.Equal("old line 1199", lines[999]);
 				Assert.Contains("Error 5009 - Could not open the image", lines[1000]);
 				Assert.Contains("the test's error", string.Join("\n", lines.Skip(1000)));
+
+				// An unhandled error is logged once.
+				AnswerModal(() => Call(exceptionLogger, "HandleException", new InvalidOperationException("the unhandled error")));
+				System.Threading.Thread.Sleep(1000);
+				Assert.Single(File.ReadAllLines(log), line => line.Contains("the unhandled error"));
 			}
 			finally
 			{
