@@ -5,7 +5,6 @@ namespace ErrorLogging
     using System.Text;
     using System.Threading;
     using System.Windows.Forms;
-    using System.Runtime.Remoting.Messaging;
     using System.Resources;
     using System.Reflection;
 
@@ -20,7 +19,6 @@ namespace ErrorLogging
         /// missing key makes GetString return null and the caption loses that part.
         /// </summary>
         System.Resources.ResourceManager rm = new System.Resources.ResourceManager("PicFind.Properties.Resources", System.Reflection.Assembly.GetExecutingAssembly());
-        private delegate void LogExceptionDelegate(Exception e);
 
         /// <summary>
         /// List of current loggers
@@ -85,22 +83,6 @@ namespace ErrorLogging
             // ExceptionObject is typed as object, so a non-Exception thrown value fails this cast.
             this.HandleException((Exception)e.ExceptionObject);
             PicFind.MainWindow.Close_PicFind(1);
-        }
-
-        /// <summary>
-        /// Callback when logging from another thread is ended
-        /// </summary>
-        /// <param name="result"> Asynchronous result </param>
-        private void LogCallBack(IAsyncResult result)
-        {
-            AsyncResult asyncResult = (AsyncResult)result;
-            LogExceptionDelegate del = (LogExceptionDelegate)asyncResult.AsyncDelegate;
-            // EndInvoke must be called once per BeginInvoke to release the call and rethrow any
-            // logging failure on this thread.
-            if (!asyncResult.EndInvokeCalled)
-            {
-                del.EndInvoke(result);
-            }
         }
 
         /// <summary>
